@@ -50,14 +50,14 @@ namespace Parse
             return value is T ? (T)value : (T)Convert.ChangeType(value, typeof(T));
         }
 
-        internal double SortKey(string key)
+        internal IComparable SortKey(string key)
         {
             object value;
             if (key == "createdAt")
             {
-                return CreatedAt.Value.Ticks;
+                return CreatedAt.Value;
             }
-            return values.TryGetValue(key, out value) ? Convert.ToDouble(value) : 0;
+            return values.TryGetValue(key, out value) ? Convert.ToDouble(value) : 0.0;
         }
 
         public virtual Task SaveAsync()
@@ -151,6 +151,11 @@ namespace Parse
             }
             CurrentUser = user;
             return Task.FromResult(user);
+        }
+
+        public static void LogOut()
+        {
+            CurrentUser = null;
         }
 
         public override Task SaveAsync()

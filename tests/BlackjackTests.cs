@@ -1,0 +1,78 @@
+using System.Collections.Generic;
+using Xunit;
+
+public class BlackjackTests : SceneTest
+{
+    const int Ten = 8, K = 11, A = 12;
+
+    public BlackjackTests()
+    {
+        Do("blackjack");
+    }
+
+    // Swaps cards of these values from the draw pile into the hand, as a stacked deck would.
+    static void Rig(List<Deck_Card> hand, params int[] values)
+    {
+        Blackjack_Deck deck = BlackjackDealer.MyInstance.MyDeck;
+        for (int i = 0; i < values.Length; i++)
+        {
+            int at = deck.DrawPile.FindIndex(c => c.Value == values[i]);
+            Deck_Card old = hand[i];
+            hand[i] = deck.DrawPile[at];
+            deck.DrawPile[at] = old;
+        }
+    }
+
+    // Deals with these hands and the next hit card on top of the pile.
+    void Deal(int[] player, int[] dealer, int next)
+    {
+        Assert.Null(Player.Press("deal"));
+        Blackjack_Deck deck = BlackjackDealer.MyInstance.MyDeck;
+        Rig(deck.PlayerHand, player);
+        Rig(deck.DealerHand, dealer);
+        Deck_Card top = deck.DrawPile.Find(c => c.Value == next);
+        deck.DrawPile.Remove(top);
+        deck.DrawPile.Add(top);
+        Screen = Player.Settle();
+    }
+
+    [Fact]
+    public void EachResultPaysItsShare()
+    {
+        Deal(new int[] { Ten, 4 }, new int[] { Ten, 7 }, K);
+        Assert.Contains("PlayerStatus: 16", Screen);
+        Do("hit");
+        Assert.Contains("shown: Result_Label: Player Busts!", Screen);
+        Assert.Equal(24f, GameManager.MyInstance.Balance);
+
+        Deal(new int[] { A, K }, new int[] { Ten, 7 }, 0);
+        Assert.Contains("shown: Result_Label: BLACKJACK!", Screen);
+        Assert.Contains("Result_Label: You Win! / $2.50", Screen);
+        Assert.Equal(25.5f, GameManager.MyInstance.Balance);
+
+        Deal(new int[] { Ten, Ten }, new int[] { Ten, 4 }, K);
+        Do("stay");
+        Assert.Contains("shown: Result_Label: Dealer Busts!", Screen);
+        Assert.Equal(26.5f, GameManager.MyInstance.Balance);
+
+        Deal(new int[] { Ten, Ten }, new int[] { Ten, 6 }, 0);
+        Do("stay");
+        Assert.Contains("shown: Result_Label: Player Wins!", Screen);
+        Assert.Equal(27.5f, GameManager.MyInstance.Balance);
+
+        Deal(new int[] { Ten, 5 }, new int[] { Ten, 7 }, 0);
+        Do("stay");
+        Assert.Contains("shown: Result_Label: Dealer Wins!", Screen);
+        Assert.Equal(26.5f, GameManager.MyInstance.Balance);
+
+        Deal(new int[] { Ten, 6 }, new int[] { Ten, 6 }, 0);
+        Do("stay");
+        Assert.Contains("shown: Result_Label: Push!", Screen);
+        Assert.Equal(26.5f, GameManager.MyInstance.Balance);
+
+        Do("bet+ 60");
+        Do("deal");
+        Assert.Contains("Result_Label: Need Credits!", Screen);
+        Assert.Equal(26.5f, GameManager.MyInstance.Balance);
+    }
+}
