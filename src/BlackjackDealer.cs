@@ -509,8 +509,8 @@ public class BlackjackDealer : MonoBehaviour
 	
 	/// <summary>
 	/// Values are ranks 0..12 with 12 as the ace. Sorting ascending puts aces last, so each ace
-	/// counts 11 only if that keeps the total at 21 or below. For example, {9, A} is 9+11=20, and
-	/// {9, K, A} is 9+10+1=20.
+	/// counts 11 only if the aces after it can still count 1 each without passing 21. For
+	/// example, {9, A} is 9+11=20, {9, K, A} is 9+10+1=20, and {A, A, K} is 10+1+1=12.
 	/// </summary>
 	public int GetHandTotal(bool isPlayer)
 	{
@@ -536,7 +536,7 @@ public class BlackjackDealer : MonoBehaviour
 		{
 			if(card.Value == 12)
 			{
-				if(value + 11 > 21)
+				if(value + 11 + (TempHand.Count - 1 - TempHand.IndexOf(card)) > 21)
 				{
 					value += 1;
 				}

@@ -23,16 +23,19 @@ public class BlackjackTests : SceneTest
         }
     }
 
-    // Deals with these hands and the next hit card on top of the pile.
-    void Deal(int[] player, int[] dealer, int next)
+    // Deals with these hands and the next hit cards on top of the pile.
+    void Deal(int[] player, int[] dealer, params int[] next)
     {
         Assert.Null(Player.Press("deal"));
         Blackjack_Deck deck = BlackjackDealer.MyInstance.MyDeck;
         Rig(deck.PlayerHand, player);
         Rig(deck.DealerHand, dealer);
-        Deck_Card top = deck.DrawPile.Find(c => c.Value == next);
-        deck.DrawPile.Remove(top);
-        deck.DrawPile.Add(top);
+        for (int i = next.Length - 1; i >= 0; i--)
+        {
+            Deck_Card top = deck.DrawPile.Find(c => c.Value == next[i]);
+            deck.DrawPile.Remove(top);
+            deck.DrawPile.Add(top);
+        }
         Screen = Player.Settle();
     }
 
@@ -74,5 +77,21 @@ public class BlackjackTests : SceneTest
         Do("deal");
         Assert.Contains("Result_Label: Need Credits!", Screen);
         Assert.Equal(26.5f, GameManager.MyInstance.Balance);
+    }
+
+    [Fact]
+    public void TwoAcesLeaveRoomForEachOther()
+    {
+        Deal(new int[] { A, A }, new int[] { Ten, 7 }, K);
+        Assert.Contains("PlayerStatus: 12", Screen);
+        Do("hit");
+        Assert.Contains("PlayerStatus: 12", Screen);
+        Assert.DoesNotContain("Player Busts!", Screen);
+        Do("stay");
+
+        Deal(new int[] { Ten, Ten }, new int[] { A, A }, Ten, 4);
+        Do("stay");
+        Assert.Contains("DealerStatus: 18", Screen);
+        Assert.Contains("shown: Result_Label: Player Wins!", Screen);
     }
 }
