@@ -401,8 +401,7 @@ public class BlackjackDealer : MonoBehaviour
 			
 			// The payout is added to the balance in 20 steps of WinAmount/20 when the win is above
 			// 5, or in 0.25 steps otherwise. For example, a win of 200 adds 10 per tick across 20
-			// ticks. Amount can drop below zero on the last tick, so the total credited can pass
-			// WinAmount by up to one step.
+			// ticks. The last tick credits only what is left, so the total credited is WinAmount.
 			RectTransform Tran = MoreCredits_Canvas.transform.FindChild("Balance").gameObject.GetComponent<RectTransform>();
 			float Amount = WinAmount;
 			// Small wins use a fixed 0.25 step, so a win of 1 takes 4 ticks instead of 20 tiny
@@ -419,7 +418,7 @@ public class BlackjackDealer : MonoBehaviour
 			while(Amount > 0)
 			{
 				Amount -= Split;
-				GameManager.MyInstance.Balance += Split;
+				GameManager.MyInstance.Balance += Split + Mathf.Min(Amount, 0);
 				MoneyDrop.GetComponent<AudioSource>().Play();
 				Tran.localScale = new Vector3(0.48f, 0.75f, Tran.localScale.z);
 				yield return new WaitForSeconds(0.05f);
@@ -466,7 +465,7 @@ public class BlackjackDealer : MonoBehaviour
 				while(Amount > 0)
 				{
 					Amount -= Split;
-					GameManager.MyInstance.Balance += Split;
+					GameManager.MyInstance.Balance += Split + Mathf.Min(Amount, 0);
 					MoneyDrop.GetComponent<AudioSource>().Play();
 					Tran.localScale = new Vector3(0.48f, 0.75f, Tran.localScale.z);
 					yield return new WaitForSeconds(0.05f);

@@ -306,7 +306,7 @@ public class PokerDealer : MonoBehaviour
 			MoreCredits_Canvas.alpha = 1;
 			while (Amount >0) {
 				Amount -= Split;
-				GameManager.MyInstance.Balance += Split;
+				GameManager.MyInstance.Balance += Split + Mathf.Min(Amount, 0);
 				MoneyDrop.GetComponent<AudioSource> ().Play ();
 				Tran.localScale = new Vector3 (.48f, .75f, Tran.localScale.z);
 				yield return new WaitForSeconds (.05f);
@@ -363,7 +363,7 @@ public class PokerDealer : MonoBehaviour
 				MoreCredits_Canvas.alpha = 1;
 				while (Amount >0) {
 					Amount -= Split;
-					GameManager.MyInstance.Balance += Split;
+					GameManager.MyInstance.Balance += Split + Mathf.Min(Amount, 0);
 					MoneyDrop.GetComponent<AudioSource> ().Play ();
 					Tran.localScale = new Vector3 (.48f, .75f, Tran.localScale.z);
 					yield return new WaitForSeconds (.05f);

@@ -94,4 +94,13 @@ public class BlackjackTests : SceneTest
         Assert.Contains("DealerStatus: 18", Screen);
         Assert.Contains("shown: Result_Label: Player Wins!", Screen);
     }
+
+    [Fact]
+    public void TheDripCreditsTheAmountShown()
+    {
+        Do("bet- 5");
+        Deal(new int[] { A, K }, new int[] { Ten, 7 });
+        Assert.Contains("Result_Label: You Win! / $0.62", Screen);
+        Assert.Equal(25.375f, GameManager.MyInstance.Balance);
+    }
 }

@@ -119,4 +119,24 @@ public class PokerTests : SceneTest
         Assert.Contains("shown: DoubleUp_Result: You Lose", Screen);
         Assert.Equal(26f, GameManager.MyInstance.Balance);
     }
+
+    [Fact]
+    public void TheDripCreditsTheAmountShown()
+    {
+        Do("bet- 5");
+        Do("deal");
+        StackDraw(J, 0, J, 1, 0, 2, 3, 3, 5, 1);
+        Do("deal");
+        Assert.Contains("Result_Label: Jacks or Better! / $0.38", Screen);
+        Assert.Equal(24.75f + 0.375f, GameManager.MyInstance.Balance);
+
+        Do("bet+ 0.1");
+        Do("bet+ 0.1");
+        float balance = GameManager.MyInstance.Balance - 0.75f;
+        Do("deal");
+        StackDraw(K, 0, K, 1, K, 2, 3, 3, 3, 1);
+        Do("deal");
+        Assert.Contains("Result_Label: Fullhouse! / $9.00", Screen);
+        Assert.Equal(balance + 9f, GameManager.MyInstance.Balance, 3);
+    }
 }
