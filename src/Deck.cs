@@ -41,8 +41,8 @@ public class Deck
 	
 	public void Shuffle(List<Deck_Card> list) 
 	{
-		// The swap index k comes from 0..n-1 and never equals n, so each pass is Sattolo-style
-		// rather than a uniform Fisher–Yates. The pass runs ten times.
+		// The swap index k comes from 0..n, so a card may stay in place, as a uniform
+		// Fisher–Yates pass needs. The pass runs ten times.
 		for(int j=0;j<10;j++)
 		{
 			int n = list.Count;
@@ -52,7 +52,7 @@ public class Deck
 			while (n > 1) 
 			{
 				n--;
-				int k = rng.Next(0, n);
+				int k = rng.Next(0, n + 1);
 				Deck_Card value = list[k];
 				list[k] = list[n];
 				list[n] = value;

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Xunit;
 
@@ -138,5 +139,19 @@ public class PokerTests : SceneTest
         Do("deal");
         Assert.Contains("Result_Label: Fullhouse! / $9.00", Screen);
         Assert.Equal(balance + 9f, GameManager.MyInstance.Balance, 3);
+    }
+
+    [Fact]
+    public void ShuffleReachesEveryOrder()
+    {
+        Deck deck = PokerDealer.MyInstance.MyDeck;
+        HashSet<string> orders = new HashSet<string>();
+        for (int i = 0; i < 300; i++)
+        {
+            List<Deck_Card> three = deck.MyCards.GetRange(0, 3);
+            deck.Shuffle(three);
+            orders.Add(string.Join(",", three.Select(c => c.Name)));
+        }
+        Assert.Equal(6, orders.Count);
     }
 }
