@@ -162,7 +162,6 @@ namespace UnityEngine
             }
             Now += FrameTime;
             Time.deltaTime = FrameTime;
-            Time.time = (float)Now;
             List<MonoBehaviour> active = Behaviours(true);
             foreach (MonoBehaviour mb in active)
             {
@@ -197,15 +196,6 @@ namespace UnityEngine
                     }
                 }
                 mb.routines.RemoveAll(c => c.done);
-            }
-        }
-
-        public static void Run(float seconds)
-        {
-            double end = Now + seconds - FrameTime / 2;
-            while (Now < end)
-            {
-                Frame();
             }
         }
 
