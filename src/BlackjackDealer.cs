@@ -223,6 +223,9 @@ public class BlackjackDealer : MonoBehaviour
 	{
 		if(isPlayer)
 		{
+			// Input stays off during the one-second reveal, so Stay or Hit can't fire before the
+			// new total is checked.
+			GameManager.MyInstance.Event_System.enabled = false;
 			MyDeck.DealCard(true);
 			
 			GameObject NewCardObject = Instantiate(Card_Prefab);
@@ -257,6 +260,7 @@ public class BlackjackDealer : MonoBehaviour
 			{
 				Stay(true);
 			}
+			GameManager.MyInstance.Event_System.enabled = true;
 		}
 		else
 		{

@@ -73,10 +73,18 @@ public class BlackjackTests : SceneTest
         Assert.Contains("shown: Result_Label: Push!", Screen);
         Assert.Equal(26.5f, GameManager.MyInstance.Balance);
 
+        // Stay during the reveal of a hit that makes 21 lets the dealer play and pay once.
+        Deal(new int[] { Ten, 4 }, new int[] { Ten, 7 }, 3);
+        Assert.Null(Player.Press("hit"));
+        Player.Press("stay");
+        Screen = Player.Settle();
+        Assert.Contains("PlayerStatus: 21", Screen);
+        Assert.Equal(27.5f, GameManager.MyInstance.Balance);
+
         Do("bet+ 60");
         Do("deal");
         Assert.Contains("Result_Label: Need Credits!", Screen);
-        Assert.Equal(26.5f, GameManager.MyInstance.Balance);
+        Assert.Equal(27.5f, GameManager.MyInstance.Balance);
     }
 
     [Fact]
