@@ -392,7 +392,8 @@ public class BlackjackDealer : MonoBehaviour
 	{
 		if(DidWin)
 		{
-			Result = "You Win!\n" + WinAmount.ToString("C");
+			// A push only returns the stake, so it is not announced as a win.
+			Result = (WinAmount > GameManager.MyInstance.Bet ? "You Win!\n" : "Push!\n") + WinAmount.ToString("C");
 			
 			Sparks.gameObject.SetActive(true);
 			yield return new WaitForSeconds(1.5f);
