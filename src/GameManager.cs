@@ -171,12 +171,15 @@ public class GameManager : MonoBehaviour {
                         yield return 1;
                     }
 
+                    // A failed save leaves LastParseBalance as it was, so the next pass tries again.
                     if (SaveTask.IsFaulted || SaveTask.IsCanceled)
                     {
                         Debug.Log("Saving User Failed");
                     }
-
-                    LastParseBalance = Balance;
+                    else
+                    {
+                        LastParseBalance = Balance;
+                    }
                 }
             }
             else
@@ -566,6 +569,12 @@ public class GameManager : MonoBehaviour {
 
     IEnumerator UserLogIn(FBResult result)
     {
+        if (result.Error != null)
+        {
+            Debug.Log("Facebook Error: " + result.Error);
+            yield break;
+        }
+
         var dict = Facebook.MiniJSON.Json.Deserialize(result.Text) as Dictionary<string, object>;
         string firstName = dict["first_name"] as string;
 
@@ -611,6 +620,14 @@ public class GameManager : MonoBehaviour {
 
     public void _FBCoverPhotoCallback(FBResult result)
     {
+        // User was set for the sign-up; clearing it brings the login button back for another try.
+        if (result.Error != null)
+        {
+            Debug.Log("Facebook Error: " + result.Error);
+            User = null;
+            return;
+        }
+
         var dict = Facebook.MiniJSON.Json.Deserialize(result.Text) as Dictionary<string, object>;
         Dictionary<string, object> data = dict["data"] as Dictionary<string, object>;
         string coverPhotoUrl = data["url"] as string;
@@ -639,6 +656,7 @@ public class GameManager : MonoBehaviour {
         if (signUpTask.IsFaulted || signUpTask.IsCanceled)
         {
             Debug.Log("Parse Error with Signup");
+            User = null;
         }
         else
         {

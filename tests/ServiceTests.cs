@@ -55,6 +55,14 @@ public class ServiceTests : SceneTest
         Restart();
         Assert.DoesNotContain("LoginButton:", Screen);
         Assert.Same(user, GameManager.MyInstance.User);
+
+        // A sign-up that fails, here on a name already taken, leaves the button for another try.
+        ParseUser.LogOut();
+        SignUp("100002", 0, ProfilePicture);
+        FB.ProfileId = "100002";
+        Restart();
+        Do("login");
+        Assert.Contains("LoginButton:", Screen);
     }
 
     static void SignUp(string name, float credits, string url)
