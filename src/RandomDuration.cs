@@ -29,8 +29,11 @@ public class RandomDuration : MonoBehaviour {
 		{
 			Counter = Random.Range(Duration.x, Duration.y);
 			MySystem.Emit(EmitAmount);
-			Sound.pitch = Random.Range(.75f, 1.25f);
-			Sound.Play();
+			if(PlaySound)
+			{
+				Sound.pitch = Random.Range(.75f, 1.25f);
+				Sound.Play();
+			}
 		}
 	}
 }

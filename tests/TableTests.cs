@@ -94,5 +94,10 @@ public class TableTests : SceneTest
         Assert.True(particles.particleCount >= 2 * sparkles.EmitAmount);
         Assert.True(sparkles.Sound.playCount >= 1);
         Assert.InRange(sparkles.Sound.pitch, 0.75f, 1.25f);
+
+        sparkles.PlaySound = false;
+        int plays = sparkles.Sound.playCount;
+        Do("wait " + sparkles.Duration.y);
+        Assert.Equal(plays, sparkles.Sound.playCount);
     }
 }
