@@ -42,13 +42,12 @@ public class Deck
 	public void Shuffle(List<Deck_Card> list) 
 	{
 		// The swap index k comes from 0..n, so a card may stay in place, as a uniform
-		// Fisher–Yates pass needs. The pass runs ten times.
+		// Fisher–Yates pass needs. The pass runs ten times, all from one Random, so no two
+		// passes share a seed.
+		System.Random rng = new System.Random();
 		for(int j=0;j<10;j++)
 		{
 			int n = list.Count;
-			// A new seeded Random is made on each pass. Passes run within the same clock tick can
-			// share a seed and repeat the same swaps.
-			System.Random rng = new System.Random();
 			while (n > 1) 
 			{
 				n--;
@@ -80,6 +79,7 @@ public class Deck
 	//Clear a card slot in the hand
 	public void DiscardAt(int pos)
 	{
+		DiscardPile.Add(Hand[pos]);
 		Hand[pos] = null;
 	}
 
