@@ -36,7 +36,7 @@ public class MoreGames : MonoBehaviour {
 
 	public List<AdData> Ads = new List<AdData>();
 
-	public string Query = "https://admin.appnext.com/offerWallApi.aspx?id=YOUR_APPNEXT_ID&cnt=10&cat=Card,Cards%20&%20Casino,Casino,Trivia,Strategy,Word,Arcade&type=xml&ip=203.0.113.54";
+	public string Query = "https://admin.appnext.com/offerWallApi.aspx?id=YOUR_APPNEXT_ID&cnt=10&cat=Card,Cards%20%26%20Casino,Casino,Trivia,Strategy,Word,Arcade&type=xml&ip=203.0.113.54";
 	
 	void Awake()
 	{
@@ -54,6 +54,12 @@ public class MoreGames : MonoBehaviour {
 
 		var www = new WWW(Query);
 		yield return www;
+
+		if(www.error != null)
+		{
+			Debug.Log("More Games Query Failed");
+			yield break;
+		}
 
 		XmlDocument objXmlDoc = new XmlDocument();
 		// No resolver, so the parser fetches no external DTDs or entities.
