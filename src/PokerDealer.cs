@@ -665,7 +665,7 @@ public class PokerDealer : MonoBehaviour
 
 			return true;
 		}
-		else if(FourA())
+		else if(FourAces())
 		{
 			WinAmount = GameManager.MyInstance.Bet * 160;
 			Result = "Four Aces!\n" + WinAmount.ToString("C");
@@ -796,22 +796,22 @@ public class PokerDealer : MonoBehaviour
 	//======| WIN CHECK METHODS |=======//
 	public bool Bonus()
 	{
-		// List of potential players set
-		List<Deck_Card> QPlayers = new List<Deck_Card>();
+		// The bonus cards in the hand
+		List<Deck_Card> BonusCards = new List<Deck_Card>();
 		
-		// Find all bonus cards and add to players
+		// Find all bonus cards
 		foreach(Deck_Card D in MyDeck.Hand)
 		{
 			if(D.Value == 13)
 			{
-				QPlayers.Add(D);
+				BonusCards.Add(D);
 			}
 		}
 
-		// Check for 3 players
-		if(QPlayers.Count >= 3)
+		// Check for 3 bonus cards
+		if(BonusCards.Count >= 3)
 		{
-			foreach(Deck_Card D in QPlayers)
+			foreach(Deck_Card D in BonusCards)
 			{
 				D.Prefab.GetComponent<ToggleOutline>().Show();
 			}
@@ -883,21 +883,21 @@ public class PokerDealer : MonoBehaviour
 	/// Counts cards of Value 12, the rank this method treats as aces. Four of them pay more than a
 	/// plain Four of a Kind, and this check runs first.
 	/// </summary>
-	public bool FourA()
+	public bool FourAces()
 	{
-		int Kings = 0;
+		int Aces = 0;
 		
 		// Count aces in hand
 		foreach(Deck_Card C in MyDeck.Hand)
 		{
 			if(C.Value == 12)
 			{
-				Kings++;
+				Aces++;
 			}
 		}
 		
 		// Check for 4 matches
-		if(Kings >= 4)
+		if(Aces >= 4)
 		{
 			// Show win cards
 			foreach(Deck_Card C in MyDeck.Hand)
@@ -919,8 +919,6 @@ public class PokerDealer : MonoBehaviour
 	/// </summary>
 	public bool FourOfKind()
 	{
-		List<Deck_Card> Matches = new List<Deck_Card>();
-		
 		// Loop through hand
 		foreach(Deck_Card Card01 in MyDeck.Hand)
 		{
@@ -1122,8 +1120,6 @@ public class PokerDealer : MonoBehaviour
 
 	public bool ThreeOfKind()
 	{
-		List<Deck_Card> Matches = new List<Deck_Card>();
-		
 		// Loop through hand
 		foreach(Deck_Card Card01 in MyDeck.Hand)
 		{
