@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
-using System.Threading.Tasks;
 using Facebook;
 using Parse;
 using UnityEngine.Advertisements;
@@ -255,7 +254,7 @@ public class GameManager : MonoBehaviour {
         if (User != null && User.IsAuthenticated)
         {
             User["credits"] = Balance;
-            var userSaveTask = User.SaveAsync();
+            User.SaveAsync();
         }
     }
 
@@ -377,7 +376,7 @@ public class GameManager : MonoBehaviour {
                 videoCompleted["name"] = "unknown";
             }
 
-            Task saveTask = videoCompleted.SaveAsync();
+            videoCompleted.SaveAsync();
 
             Advertisement.Show("rewardedVideoZone", new ShowOptions
             {
@@ -403,7 +402,7 @@ public class GameManager : MonoBehaviour {
                             videoShown["name"] = "unknown";
                         }
 
-                        Task saveTask2 = videoShown.SaveAsync();
+                        videoShown.SaveAsync();
 
                         Application.OpenURL("https://admin.appnext.com/ClickUrlm.html?ida=YOUR_APPNEXT_ID");
                     }
@@ -429,7 +428,7 @@ public class GameManager : MonoBehaviour {
                 videoCompleted["name"] = "unknown";
             }
 
-            Task saveTask = videoCompleted.SaveAsync();
+            videoCompleted.SaveAsync();
 
             Application.OpenURL("https://admin.appnext.com/ClickUrlm.html?ida=YOUR_APPNEXT_ID");
         }

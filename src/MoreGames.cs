@@ -65,7 +65,6 @@ public class MoreGames : MonoBehaviour {
 		// No resolver, so the parser fetches no external DTDs or entities.
 		objXmlDoc.XmlResolver = null;
 		objXmlDoc.LoadXml(www.text);
-		XmlElement objRootElem = objXmlDoc.DocumentElement;
 		
 		XmlNodeList NodeList = objXmlDoc.GetElementsByTagName("banner");
 		foreach(XmlNode Node in NodeList)
