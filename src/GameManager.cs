@@ -587,7 +587,7 @@ public class GameManager : MonoBehaviour {
         if (parseLoginTask.IsFaulted || parseLoginTask.IsCanceled)
         {
             Debug.Log("User Doesn't Exist. Signing Up");
-            GetFBCoverPhoto(firstName);
+            GetFBProfilePicture(firstName);
         }
         else //We're good to go.
         {
@@ -598,7 +598,7 @@ public class GameManager : MonoBehaviour {
         yield return null;
     }
 
-    public void GetFBCoverPhoto(string name)
+    public void GetFBProfilePicture(string name)
     {
         Debug.Log("1");
 
@@ -614,10 +614,10 @@ public class GameManager : MonoBehaviour {
 
         Debug.Log("3");
 
-        FB.API("me/picture?redirect=0&height=128&width=128&type=normal", HttpMethod.GET, _FBCoverPhotoCallback);
+        FB.API("me/picture?redirect=0&height=128&width=128&type=normal", HttpMethod.GET, _FBProfilePictureCallback);
     }
 
-    public void _FBCoverPhotoCallback(FBResult result)
+    public void _FBProfilePictureCallback(FBResult result)
     {
         // User was set for the sign-up; clearing it brings the login button back for another try.
         if (result.Error != null)
@@ -629,10 +629,10 @@ public class GameManager : MonoBehaviour {
 
         var dict = Facebook.MiniJSON.Json.Deserialize(result.Text) as Dictionary<string, object>;
         Dictionary<string, object> data = dict["data"] as Dictionary<string, object>;
-        string coverPhotoUrl = data["url"] as string;
-        User["url"] = coverPhotoUrl;
+        string pictureUrl = data["url"] as string;
+        User["url"] = pictureUrl;
         User["credits"] = Balance;
-        StartCoroutine(ParseSignUp(coverPhotoUrl));
+        StartCoroutine(ParseSignUp(pictureUrl));
     }
 
     IEnumerator ParseSignUp(string url)
