@@ -203,7 +203,7 @@ public static class Scenes
         dealer.Deal_Speed = 0.2f;
         dealer.Card_Canvas = Make<CanvasGroup>("Card_Canvas", canvas);
         dealer.Card_Prefabs = new Card[5];
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < dealer.Card_Prefabs.Length; i++)
         {
             dealer.Card_Prefabs[i] = BuildCard("Card" + (i + 1), dealer.Card_Canvas.transform, true);
         }
