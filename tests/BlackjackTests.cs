@@ -10,16 +10,18 @@ public class BlackjackTests : SceneTest
         Do("blackjack");
     }
 
-    // Swaps cards of these values from the draw pile into the hand, as a stacked deck would.
+    // Puts the hand back under the draw pile and takes cards of these values from it, as a
+    // stacked deck would; the pile then always holds a card of each value asked for.
     static void Rig(List<Deck_Card> hand, params int[] values)
     {
         Blackjack_Deck deck = BlackjackDealer.MyInstance.MyDeck;
-        for (int i = 0; i < values.Length; i++)
+        deck.DrawPile.InsertRange(0, hand);
+        hand.Clear();
+        foreach (int value in values)
         {
-            int at = deck.DrawPile.FindIndex(c => c.Value == values[i]);
-            Deck_Card old = hand[i];
-            hand[i] = deck.DrawPile[at];
-            deck.DrawPile[at] = old;
+            Deck_Card card = deck.DrawPile.Find(c => c.Value == value);
+            deck.DrawPile.Remove(card);
+            hand.Add(card);
         }
     }
 
